@@ -102,7 +102,7 @@ namespace EvdeBakim
         /// </summary>
         public DATA(int problem_num)
         {
-            file_path = "D:/Dropbox/PhD_Code/Docs/Inputs/";
+            file_path = "Docs/Inputs/";
 
             // The reader is never closed here, so the file handle stays open until the reader is
             // collected.

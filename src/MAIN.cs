@@ -6,6 +6,7 @@ namespace EvdeBakim
     {
         static void Main(string[] args)
         {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
             int RunID = 3;
             DATA data = new DATA(RunID);
             int repStart = 1, repEnd = 2;

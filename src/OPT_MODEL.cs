@@ -2423,7 +2423,7 @@ namespace EvdeBakim
         public void Optimization_Reporter(DATA data, int curr_iteration, int curr_phase)
         {
             #region opening the output file
-            filepath = "D:/Dropbox/PhD_Code/Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString() + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
+            filepath = "Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString() + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
             text = new StreamWriter(filepath);
 
             text.WriteLine("OPTIMIZATION ALGORITHM");

@@ -1359,7 +1359,7 @@ namespace EvdeBakim
         public void Simulation_Reporter(DATA data, int rep_ID)
         {
             // Opens a TextWriter that allows you to create a new csv file to record simulation outputs.
-            String fileName = @"D:/Dropbox/PhD_Code/Docs/Outputs/Sim_Report_P" + data.problem_ID + "_R" + rep_ID +
+            String fileName = @"Docs/Outputs/Sim_Report_P" + data.problem_ID + "_R" + rep_ID +
                                 "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
             // The file name includes the problem, the replication and the current date, hour and
             // minute. Two calls within the same minute for the same problem and replication write
