@@ -41,6 +41,7 @@ namespace EvdeBakim
             Console.WriteLine(" ");
             Console.WriteLine("                    ...........................");
             Console.WriteLine("Central Optimization Model is in Progress");
+            Ox.Central_Optimization(RunID, data, model1);
             Ox.Optimization_Framework(RunID, data, model1);
 
 
