@@ -281,14 +281,14 @@ namespace EvdeBakim
                 {
                     for (int time_iter = 0; time_iter < data.num_t_opt; time_iter++)
                     {
-                        for (int pg_iter_1 = 0; pg_iter_1 < data.num_pg; pg_iter_1++)
+                        for (int pg_iter_1 = 0; pg_iter_1 < data.num_rg; pg_iter_1++)
                         {
                             for (int pg_iter_2 = 0; pg_iter_2 < data.num_pg; pg_iter_2++)
                             {
                                 // Transfer arcs join every level-1 grouping to every level-2
-                                // grouping of the same institution, plan type and period. Both
-                                // loops run over num_pg, so the grouping types are taken to range
-                                // over 1..num_pg.
+                                // grouping of the same institution, plan type and period.
+                                // Level-1 types range over the resource groups and level-2 types
+                                // over the patient groups.
                                 CG_Group cg1 = ig.CapGrouping_list.Find(x => x.CarePlanAlt_Type == c_iter + 1 && x.Period == time_iter + 1 && x.CapGrouping_Type == pg_iter_1 + 1 && x.CapGrouping_Level == 1);
 
                                 CG_Group cg2 = ig.CapGrouping_list.Find(x => x.CarePlanAlt_Type == c_iter + 1 && x.Period == time_iter + 1 && x.CapGrouping_Type == pg_iter_2 + 1 && x.CapGrouping_Level == 2); 
@@ -1935,9 +1935,7 @@ namespace EvdeBakim
                 line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_" + bb.ToString() + "_Hospital_Cap;" + Write_Array_Through_Time(data, bb - 1, data.num_t_opt, my_array);
                 text.WriteLine(line);
             }
-            // This total and the framework rows below loop over num_rg rather than num_ig. The
-            // rows printed depend on the resource-group count.
-            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_Hospital_Cap;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_Hospital_Cap;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
             text.WriteLine(line);
 
             //for main opt. framework
@@ -1949,17 +1947,17 @@ namespace EvdeBakim
                     {
                         my_array = this.the_opt_methodology.Opt_Framework_Array[aa - 1, bb - 1].Contracted_Hospital_Capacity_ig_t;
 
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Hospital_Cap;" + Write_Array_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
                         }
-                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_Hospital_Cap;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_Hospital_Cap;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
                         text.WriteLine(line);
                     }
                     else
                     {
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Hospital_Cap;" + Write_Blanks_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
@@ -1988,7 +1986,7 @@ namespace EvdeBakim
                 line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_" + bb.ToString() + "_HomeCare_Cap;" + Write_Array_Through_Time(data, bb - 1, data.num_t_opt, my_array);
                 text.WriteLine(line);
             }
-            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_HomeCare_Cap;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_HomeCare_Cap;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
             text.WriteLine(line);
 
             //for main opt. framework
@@ -2000,17 +1998,17 @@ namespace EvdeBakim
                     {
                         my_array = this.the_opt_methodology.Opt_Framework_Array[aa - 1, bb - 1].Contracted_HomeCare_Capacity_ig_t;
 
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_HomeCare_Cap;" + Write_Array_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
                         }
-                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_HomeCare_Cap;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_HomeCare_Cap;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
                         text.WriteLine(line);
                     }
                     else
                     {
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_HomeCare_Cap;" + Write_Blanks_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
@@ -2039,7 +2037,7 @@ namespace EvdeBakim
                 line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_" + bb.ToString() + "_Hospital_Alloc;" + Write_Array_Through_Time(data, bb - 1, data.num_t_opt, my_array);
                 text.WriteLine(line);
             }
-            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_Hospital_Alloc;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_Hospital_Alloc;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
             text.WriteLine(line);
 
             //for main opt. framework
@@ -2051,17 +2049,17 @@ namespace EvdeBakim
                     {
                         my_array = this.the_opt_methodology.Opt_Framework_Array[aa - 1, bb - 1].Allocated_Hospital_Capacity_ig_t;
 
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Hospital_Alloc;" + Write_Array_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
                         }
-                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_Hospital_Alloc;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_Hospital_Alloc;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
                         text.WriteLine(line);
                     }
                     else
                     {
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Hospital_Alloc;" + Write_Blanks_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
@@ -2090,7 +2088,7 @@ namespace EvdeBakim
                 line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_" + bb.ToString() + "_HomeCare_Alloc;" + Write_Array_Through_Time(data, bb - 1, data.num_t_opt, my_array);
                 text.WriteLine(line);
             }
-            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_HomeCare_Alloc;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+            line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_Total_HomeCare_Alloc;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
             text.WriteLine(line);
 
             //for main opt. framework
@@ -2102,17 +2100,17 @@ namespace EvdeBakim
                     {
                         my_array = this.the_opt_methodology.Opt_Framework_Array[aa - 1, bb - 1].Allocated_HomeCare_Capacity_ig_t;
 
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_HomeCare_Alloc;" + Write_Array_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
                         }
-                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_HomeCare_Alloc;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+                        line = aa.ToString() + ";" + bb.ToString() + ";IG_Total_HomeCare_Alloc;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
                         text.WriteLine(line);
                     }
                     else
                     {
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_HomeCare_Alloc;" + Write_Blanks_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
@@ -2143,7 +2141,7 @@ namespace EvdeBakim
                 line = iter_id.ToString() + ";" + phase_id.ToString() + ";IG_" + bb.ToString() + "_Utilized/Contracted;" + Write_Array_Through_Time(data, bb - 1, data.num_t_opt, my_array);
                 text.WriteLine(line);
             }
-            line = iter_id.ToString() + ";" + phase_id.ToString() + ";Total;" + Write_Array_Timely_Totals(data, data.num_rg, data.num_t_opt, my_array);
+            line = iter_id.ToString() + ";" + phase_id.ToString() + ";Total;" + Write_Array_Timely_Totals(data, data.num_ig, data.num_t_opt, my_array);
             text.WriteLine(line);
 
             //for main opt. framework
@@ -2155,7 +2153,7 @@ namespace EvdeBakim
                     {
                         my_array = this.the_opt_methodology.Opt_Framework_Array[aa - 1, bb - 1].Institution_Efficiency_ig_t;
 
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Utilized/Contracted;" + Write_Array_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
@@ -2163,7 +2161,7 @@ namespace EvdeBakim
                     }
                     else
                     {
-                        for (int cc = 1; cc <= data.num_rg; cc++)
+                        for (int cc = 1; cc <= data.num_ig; cc++)
                         {
                             line = aa.ToString() + ";" + bb.ToString() + ";IG_" + cc.ToString() + "_Utilized/Contracted;" + Write_Blanks_Through_Time(data, cc - 1, data.num_t_opt, my_array);
                             text.WriteLine(line);
