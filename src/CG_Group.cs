@@ -30,17 +30,19 @@ namespace EvdeBakim {
         /// <summary>
         /// Total CC capacity minus allocated CA capacity, also cached in Idle_Cap. For example, CC
         /// capacities of 8 and 4 with allocations of 5 give 7. Both lists exist only for one level
-        /// each, so at either level one of the two loops meets a null list.
+        /// each, so the list that the level does not hold counts as empty.
         /// </summary>
         public double Idle_Capacity()
         {
             double total_cap = 0.0;
-            foreach (CC_Group cc in CC_List)
-                total_cap = total_cap + cc.GroupCapacity;
+            if (CC_List != null)
+                foreach (CC_Group cc in CC_List)
+                    total_cap = total_cap + cc.GroupCapacity;
 
             double util_cap = 0.0;
-            foreach (CA_Group ca in CA_list)
-                util_cap = util_cap + ca.GroupCapacity;
+            if (CA_list != null)
+                foreach (CA_Group ca in CA_list)
+                    util_cap = util_cap + ca.GroupCapacity;
             
             Idle_Cap = total_cap - util_cap;
             return (total_cap - util_cap);

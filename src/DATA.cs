@@ -104,8 +104,6 @@ namespace EvdeBakim
         {
             file_path = "Docs/Inputs/";
 
-            // The reader is never closed here, so the file handle stays open until the reader is
-            // collected.
             TextReader sr = new StreamReader(file_path + "P" + problem_num.ToString() + "_data.txt");
             
             //Unique Scenario ID
@@ -900,6 +898,7 @@ namespace EvdeBakim
             buffer = sr.ReadLine().Trim();
             ss = buffer.Split(blanks);
             Big_M3 = double.Parse(ss[1]);
+            sr.Close();
         }
 
         /// <summary>

@@ -27,9 +27,9 @@ namespace EvdeBakim
 			Offered_CP_List = new List<CarePlanAlt>();
 			CapGrouping_list = new List<CapGrouping>();
 			the_system = the_sys;
-			// The array is indexed [period-1, cpa-1, rg-1, buffered]. Only index 0 is used in the
-			// code shown.
-			CapGrouping_array = new CapGrouping [data.num_t_sim, data.num_c, data.num_rg, 2]; // index of 2 is for "non-buffered" [0] and "buffered version [1]"
+			// The array is indexed [period-1, cpa-1, type-1, level-1]. The type is the resource
+			// group at level 1 and the patient group at level 2.
+			CapGrouping_array = new CapGrouping [data.num_t_sim, data.num_c, System.Math.Max(data.num_rg, data.num_pg), 2];
 		}
 	}
 }

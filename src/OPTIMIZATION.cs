@@ -144,7 +144,7 @@ namespace EvdeBakim
 		{
 			// The file name has the date and the hour.minute, so two calls in the same minute with
 			// the same k and m write to the same file.
-			string file_5 = "Docs/Outputs/Temp_Summary_P" + data.problem_ID + "_at_k_" + curr_iteration + "_m" + curr_phase + "_" + System.DateTime.Now.ToShortDateString() + "_" + System.DateTime.Now.Hour+ "." + System.DateTime.Now.Minute + ".csv" ;
+			string file_5 = "Docs/Outputs/Temp_Summary_P" + data.problem_ID + "_at_k_" + curr_iteration + "_m" + curr_phase + "_" + System.DateTime.Now.ToString("d.MM.yyyy") + "_" + System.DateTime.Now.Hour+ "." + System.DateTime.Now.Minute + ".csv" ;
 			
 			TextWriter tw_file5 = new StreamWriter(file_5) ; // for .csv format to begin with
 			

@@ -194,13 +194,13 @@ namespace EvdeBakim
 
             foreach (I_Group ig in this.Ins_Group_List)
             {
-                foreach (R_Group rg in this.Res_Group_List)
+                for (int pg_type = 1; pg_type <= data.num_pg; pg_type++)
                 {
                     for (int time_iter = 0; time_iter < data.num_t_opt; time_iter++)
                     {
                         for (int cpa_iter = 0; cpa_iter < data.num_c; cpa_iter++)
                         {
-                            CG_Group cg = new CG_Group(data, ig, (cpa_iter + 1), rg.RG_Type, CG_Type, time_iter + 1);
+                            CG_Group cg = new CG_Group(data, ig, (cpa_iter + 1), pg_type, CG_Type, time_iter + 1);
                         }
                     }
                 }
@@ -1639,9 +1639,8 @@ namespace EvdeBakim
             {
                 foreach (R_Group rg in Res_Group_List)
                 {
+                    // RG_Capacity is not scaled by divider, so it already matches the report scale.
                     double rg_capacity = rg.RG_Capacity; 
-                    // RG_Capacity is multiplied by divider to match the report scale.
-                    rg_capacity = rg_capacity * data.divider; 
 
                     Available_Resource_Capacity_rg_t[rg.RG_Type - 1, period_iter - 1] += rg_capacity;
 
@@ -1674,9 +1673,9 @@ namespace EvdeBakim
                 {
                     for (int comp_lev = 0; comp_lev < data.num_comp; comp_lev++)
                     {
-                        // This stores the 0-based index of the selected level. If no z value
-                        // equals exactly 1, the entry stays 0.
-                        if (rg.z_value[period_iter, comp_lev] == 1) { R_Comp_Level_Opt_rg_t[rg.RG_Type - 1, period_iter] = comp_lev; }
+                        // This stores the 0-based index of the selected level. A z value that
+                        // rounds to 1 counts as selected; if none does, the entry stays 0.
+                        if (Math.Round(rg.z_value[period_iter, comp_lev]) == 1) { R_Comp_Level_Opt_rg_t[rg.RG_Type - 1, period_iter] = comp_lev; }
                     }
                 }
             }
@@ -1687,7 +1686,7 @@ namespace EvdeBakim
                 {
                     for (int cap_level = 0; cap_level < data.num_eff; cap_level++)
                     {
-                        if (ig.m_value[period_iter, cap_level] == 1) { I_Efficiency_Level_Opt_ig_t[ig.IG_Type - 1, period_iter] = cap_level; }
+                        if (Math.Round(ig.m_value[period_iter, cap_level]) == 1) { I_Efficiency_Level_Opt_ig_t[ig.IG_Type - 1, period_iter] = cap_level; }
                     }
                 }
             }           
@@ -2421,7 +2420,7 @@ namespace EvdeBakim
         public void Optimization_Reporter(DATA data, int curr_iteration, int curr_phase)
         {
             #region opening the output file
-            filepath = "Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString() + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
+            filepath = "Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString() + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToString("d.MM.yyyy") + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
             text = new StreamWriter(filepath);
 
             text.WriteLine("OPTIMIZATION ALGORITHM");

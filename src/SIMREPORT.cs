@@ -1360,7 +1360,7 @@ namespace EvdeBakim
         {
             // Opens a TextWriter that allows you to create a new csv file to record simulation outputs.
             String fileName = @"Docs/Outputs/Sim_Report_P" + data.problem_ID + "_R" + rep_ID +
-                                "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
+                                "_" + DateTime.Now.ToString("d.MM.yyyy") + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
             // The file name includes the problem, the replication and the current date, hour and
             // minute. Two calls within the same minute for the same problem and replication write
             // to the same file, and StreamWriter overwrites it.

@@ -93,7 +93,8 @@ namespace EvdeBakim
 
                         for (int c = 1; c <= data.num_c; c++)
                         {
-                            for (int d = 1; d <= data.num_rg; d++)
+                            // Level 1 is typed by resource group and level 2 by patient group.
+                            for (int d = 1; d <= (level == 1 ? data.num_rg : data.num_pg); d++)
                             {
                                 for (int b = 1; b <= data.num_t_sim; b++)
                                 {
@@ -1126,9 +1127,8 @@ namespace EvdeBakim
             std_req_cap = best_cpa.the_cr.standard_cr;
             req_coefficient = Return_Current_Cap_Req_Coefficient(data, best_cpa.the_ins, curr_period);
 
-            // Evaluated left to right as (utility-weighted capacity / std requirement) *
-            // coefficient.
-            best_cpa.Realized_Utility_Gain = curr_utilized_cap / std_req_cap * req_coefficient;
+            // Utility-weighted capacity over the scaled requirement, std requirement * coefficient.
+            best_cpa.Realized_Utility_Gain = curr_utilized_cap / (std_req_cap * req_coefficient);
         }
         
         /// <summary>

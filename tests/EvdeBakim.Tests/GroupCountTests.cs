@@ -8,9 +8,20 @@ namespace EvdeBakim.Tests
     public class GroupCountTests
     {
         [Fact]
-        public void The_central_model_serves_and_reports_more_resource_groups_than_patient_or_institution_groups()
+        public void A_replication_runs_with_more_patient_groups_than_resource_groups()
         {
-            // Scenario 4: 2 patient groups, 3 resource groups, 2 institution groups.
+            DATA data = Workspace.Load(4);
+
+            new SIMULATION(4, data, new Random(1), 1, 2);
+
+            string[] report = File.ReadAllLines(Assert.Single(Directory.GetFiles("Docs/Outputs", "Sim_Report_P4_R1_*.csv")));
+            Assert.All(Workspace.Row(report, "Total_Utility;"), u => Assert.True(u > 0));
+        }
+
+        [Fact]
+        public void The_central_model_serves_and_reports_group_counts_that_all_differ()
+        {
+            // Scenario 4: 4 patient groups, 3 resource groups, 2 institution groups.
             DATA data = Workspace.Load(4);
             SIMULATION model1 = new SIMULATION(4, data, new Random(1));
             OPTIMIZATION Ox = new OPTIMIZATION(data);
@@ -23,6 +34,7 @@ namespace EvdeBakim.Tests
                 {
                     Assert.Equal(data.num_pg, cg.out_transfers_list.Count);
                 }
+                Assert.Equal(Enumerable.Range(1, data.num_pg), ig.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 2).Select(x => x.CapGrouping_Type).Distinct());
             }
 
             string[] report = File.ReadAllLines(Assert.Single(Directory.GetFiles("Docs/Outputs", "Optimization_Report_P4_at_k_0_m0_*.csv")));

@@ -51,6 +51,21 @@ namespace EvdeBakim.Tests
         }
 
         [Fact]
+        public void Resource_capacity_is_recorded_on_the_scale_of_the_contracts_it_bounds()
+        {
+            OPT_MODEL central = run.Ox.Central_Opt_Model;
+
+            for (int rg = 0; rg < run.data.num_rg; rg++)
+            {
+                for (int t = 0; t < run.data.num_t_opt; t++)
+                {
+                    Assert.Equal(run.data.std_cap_rg * run.data.num_rg_agents_r[rg], central.Available_Resource_Capacity_rg_t[rg, t], 6);
+                    Assert.True(central.Contracted_Resource_Capacity_rg_t[rg, t] <= central.Available_Resource_Capacity_rg_t[rg, t] + 1e-6);
+                }
+            }
+        }
+
+        [Fact]
         public void Every_phase_of_every_iteration_solves()
         {
             for (int k = 1; k <= run.data.max_k; k++)
