@@ -85,8 +85,7 @@ namespace EvdeBakim
 					if (x.Capacity > excess_qty)	//the_ls to be fired is smaller compared to the existing contract
 					{
 						
-						List<ContractedCap> bbbb = x.the_res.CC_List;
-						other_future_ifadeler = bbbb.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
+						other_future_ifadeler = x.the_res.CC_List.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
 						
 						// update the capacity in 
 						foreach (ContractedCap xx in other_future_ifadeler)
@@ -99,8 +98,7 @@ namespace EvdeBakim
 					else	// the_ls to be fired larger than this cc's capacity
 					{
 						double ls_flow = Sim_Model.ro(x.Capacity);
-						List<ContractedCap> cccc = x.the_res.CC_List;
-						other_future_ifadeler = cccc.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
+						other_future_ifadeler = x.the_res.CC_List.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
 						
 						// A complete chain has one contract for every period from the lead time to
 						// num_t_sim. A shorter chain is only counted as an anomaly.
@@ -117,12 +115,10 @@ namespace EvdeBakim
 						
 						// The search is run again after the cut so that the same chain, now at
 						// zero capacity, is removed.
-						List<ContractedCap> yyy = new List<ContractedCap>();
-						List<ContractedCap> aaa = x.the_res.CC_List;
-						yyy = aaa.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
+						List<ContractedCap> emptied_ifadeler = x.the_res.CC_List.FindAll( delegate(ContractedCap a){ return ((a.Period >= curr_period + data.std_LT_rg) && (a.the_ins == x.the_ins) && (a.CPA_Type == x.CPA_Type)); } );
 						
 						// to remove the entire ifade from the relevant Ins, HCp and Res objects as well as the lb_allocations
-						foreach (ContractedCap xx in yyy)
+						foreach (ContractedCap xx in emptied_ifadeler)
 						{
 							xx.Remove_and_Dispose();
 						}
@@ -232,10 +228,7 @@ namespace EvdeBakim
 						double added_amount = available_resource_amount;
 						ContractedCap first_cc = new ContractedCap(i, r, cg, the_period);
 						first_cc.Change_Capacity_and_Make_Arrangements(added_amount, data, Sim_Model, message);
-						// This placeholder is overwritten right away; only first_cc starts the
-						// chain.
-						ContractedCap chained_cc = new ContractedCap(null, null, null, the_period);
-						chained_cc = first_cc;
+						ContractedCap chained_cc = first_cc;
 						
 						// make the relevant changes in all the future relevant cc's						
 						for (int period_iter = the_period + 1; period_iter <= data.num_t_sim; period_iter++)
@@ -269,8 +262,7 @@ namespace EvdeBakim
 						double added_amount = shortage_qty;
 						ContractedCap first_cc = new ContractedCap(i, r, cg, the_period);
 						first_cc.Change_Capacity_and_Make_Arrangements(added_amount, data, Sim_Model, message);
-						ContractedCap chained_cc = new ContractedCap(null,null,null,the_period);
-						chained_cc = first_cc;
+						ContractedCap chained_cc = first_cc;
 						
 						for (int period_iter = the_period + 1; period_iter <= data.num_t_sim; period_iter++)
 						{

@@ -697,10 +697,7 @@ namespace EvdeBakim
                         for (int comp = 0; comp < data.num_comp; comp++)
                         {
                             double temp1 = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp, data, t_iter);
-							// temp2 is overwritten by the normalized value on the next line. Only
-							// the normalized figure is used.
-							double temp2 = temp1;
-                            temp2 = data.Normalize_Unit_Utilities(data, temp1, "patient");
+                            double temp2 = data.Normalize_Unit_Utilities(data, temp1, "patient");
                             double temp3 = temp2;
                             // Home care flows (plan type 2) are rescaled by std_cr_c[0] /
                             // std_cr_c[1] so that a unit of home care is weighed against a unit of
@@ -728,8 +725,7 @@ namespace EvdeBakim
                             for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                             {
                                 double temp1 = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp_lev, data, t_iter);
-                                double temp2 = temp1;
-                                temp2 = data.Normalize_Unit_Utilities(data, temp1, "patient");
+                                double temp2 = data.Normalize_Unit_Utilities(data, temp1, "patient");
                                 double temp3 = temp2;
                                 if (ct.the_from_group.CarePlanAlt_Type == 2) { temp3 = temp2 * (data.std_cr_c[0] / data.std_cr_c[1]); } 
                                 double util_coeff = data.Cap_Req_Coeff_Fn_j[eff_lev, 2];
@@ -737,7 +733,7 @@ namespace EvdeBakim
                                 // The utility per unit of transferred capacity is divided by the
                                 // efficiency level's requirement coefficient, because a larger
                                 // requirement uses more capacity for the same care.
-                                double Trans_flow_coeff = temp3 / (double)util_coeff; 
+                                double Trans_flow_coeff = temp3 / util_coeff; 
                                 
                                 R_Group cg = ig.the_system.Res_Group_List.Find(x => x.RG_Type == cgg.CapGrouping_Type);
 
@@ -779,8 +775,7 @@ namespace EvdeBakim
                         for (int comp = 0; comp < data.num_comp; comp++)
                         {
                             double temp1 = data.Calculate_Institutions_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp, data, t_iter);
-                            double temp2 = temp1;
-                            temp2 = data.Normalize_Unit_Utilities(data, temp1, "institution");
+                            double temp2 = data.Normalize_Unit_Utilities(data, temp1, "institution");
                             double temp3 = temp2;
                             if (ct.the_from_group.CarePlanAlt_Type == 2) { temp3 = temp2 * (data.std_cr_c[0] / data.std_cr_c[1]); } 
                             for (int yi = 0; yi < data.num_eff; yi++)
@@ -799,13 +794,12 @@ namespace EvdeBakim
                             for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                             {
                                 double temp1 = data.Calculate_Institutions_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp_lev, data, t_iter);
-                                double temp2 = temp1;
-                                temp2 = data.Normalize_Unit_Utilities(data, temp1, "institution");
+                                double temp2 = data.Normalize_Unit_Utilities(data, temp1, "institution");
                                 double temp3 = temp2;
                                 if (ct.the_from_group.CarePlanAlt_Type == 2) { temp3 = temp2 * (data.std_cr_c[0] / data.std_cr_c[1]); } 
                                 double util_coeff = data.Cap_Req_Coeff_Fn_j[eff_lev, 2];
 
-                                double Trans_flow_coeff = temp3 / (double)util_coeff;
+                                double Trans_flow_coeff = temp3 / util_coeff;
 
                                 R_Group cg = ig.the_system.Res_Group_List.Find(x => x.RG_Type == cgg.CapGrouping_Type);
 
@@ -844,8 +838,7 @@ namespace EvdeBakim
                         for (int comp = 0; comp < data.num_comp; comp++)
                         {
                             double temp1 = data.Calculate_Resources_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp, data, t_iter);
-                            double temp2 = temp1;
-                            temp2 = data.Normalize_Unit_Utilities(data, temp1, "resource");
+                            double temp2 = data.Normalize_Unit_Utilities(data, temp1, "resource");
                             double temp3 = temp2;
                             if (ct.the_from_group.CarePlanAlt_Type == 2) { temp3 = temp2 * (data.std_cr_c[0] / data.std_cr_c[1]); } 
                             for (int yi = 0; yi < data.num_eff; yi++)
@@ -864,13 +857,12 @@ namespace EvdeBakim
                             for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                             {
                                 double temp1 = data.Calculate_Resources_Unit_Cap_Flow_Utility("Opt", cg_type, ins_type, pg_type, cpa_type, comp_lev, data, t_iter);
-                                double temp2 = temp1;
-                                temp2 = data.Normalize_Unit_Utilities(data, temp1, "resource");
+                                double temp2 = data.Normalize_Unit_Utilities(data, temp1, "resource");
                                 double temp3 = temp2;
                                 if (ct.the_from_group.CarePlanAlt_Type == 2) { temp3 = temp2 * (data.std_cr_c[0] / data.std_cr_c[1]); } 
                                 double util_coeff = data.Cap_Req_Coeff_Fn_j[eff_lev, 2];
 
-                                double Trans_flow_coeff = temp3 / (double)util_coeff; 
+                                double Trans_flow_coeff = temp3 / util_coeff; 
 
                                 R_Group cg = ig.the_system.Res_Group_List.Find(x => x.RG_Type == cgg.CapGrouping_Type);
 
@@ -1075,11 +1067,10 @@ namespace EvdeBakim
                         foreach (CT_Group ctg in cgg.in_transfers_list)
                         {
                             lin_expr1.AddTerm(1.0d, ctg.d_var);
-                            double temp1 = patient_util_tot;
                             // The earlier model has its own Cplex object and variables, so the
                             // matching transfer is found there by institution, grouping and
                             // transfer ID before its value is read.
-                            patient_util_tot = temp1 + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).in_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).d_var);
+                            patient_util_tot = patient_util_tot + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).in_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).d_var);
                         }
                     }
                 }
@@ -1090,8 +1081,7 @@ namespace EvdeBakim
                 double objective_upper_range = double.PositiveInfinity;
                 if (Objective_UB_Valid) 
                 { 
-                    double value_1 = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
-                    objective_upper_range = value_1;
+                    objective_upper_range = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
                 }
                 
                 // One row is added per patient group. So the phase bound is on each group's
@@ -1116,8 +1106,7 @@ namespace EvdeBakim
                         foreach (CT_Group ctg in cgg.out_transfers_list)
                         {
                             lin_expr1.AddTerm(1.0d, ctg.e_var);
-                            double temp1 = ins_util_tot;
-                            ins_util_tot = temp1 + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).e_var);
+                            ins_util_tot = ins_util_tot + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).e_var);
                         }
                     }
                     
@@ -1126,8 +1115,7 @@ namespace EvdeBakim
                     double objective_upper_range = double.PositiveInfinity;
                     if (Objective_UB_Valid) 
                     { 
-                        double value_1 = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
-                        objective_upper_range = value_1;
+                        objective_upper_range = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
                     }
                     
                     Cplex_Model.AddRange(ins_util_tot, lin_expr1, objective_upper_range);
@@ -1157,8 +1145,7 @@ namespace EvdeBakim
                             foreach (CT_Group ctg in cgg.out_transfers_list)
                             {
                                 lin_expr1.AddTerm(1.0d, ctg.f_var);
-                                double temp1 = res_util_tot;
-                                res_util_tot = temp1 + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).f_var);                              
+                                res_util_tot = res_util_tot + Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ig.InsGroupID).CapGrouping_list.Find(y => y.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(z => z.CTGroup_ID == ctg.CTGroup_ID).f_var);                              
                             }
                         }
                     }
@@ -1168,8 +1155,7 @@ namespace EvdeBakim
                     double objective_upper_range = double.PositiveInfinity;
                     if (Objective_UB_Valid) 
                     { 
-                        double value_1 = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
-                        objective_upper_range = value_1;
+                        objective_upper_range = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
                     }
                     
                     Cplex_Model.AddRange(res_util_tot, lin_expr1, objective_upper_range);
@@ -1368,7 +1354,7 @@ namespace EvdeBakim
                 
                 // This is elapsed CPLEX time for the last pass only, not the total across Unknown
                 // retries.
-                Soln_Time = Convert.ToDouble(CPLEX_time_end) - Convert.ToDouble(CPLEX_time_start);
+                Soln_Time = CPLEX_time_end - CPLEX_time_start;
 
                 // Only Optimal and Feasible fall through to the block below that stores values and
                 // writes the solution. Infeasible, Unbounded and Error leave the model without
@@ -1388,9 +1374,6 @@ namespace EvdeBakim
             {
                 if (the_opt_methodology != null)
                 {
-                    // This allocation is replaced straight away by the array that GetValues
-                    // returns.
-                    the_opt_methodology.prev_values = new double[the_opt_methodology.prev_vars.Count()];
                     // Values are read in prev_vars order, the same order the next model's
                     // Create_Objects_and_Variables fills its own array, so the next AddMIPStart
                     // pairs them by position.

@@ -62,9 +62,7 @@ namespace EvdeBakim {
                     this.z_var[i, k] = Cplex_Model.BoolVar(z_name[i, k]);
                     if (the_system.the_opt_methodology != null)
                     {
-                        // The slot is read through the_sys and incremented through the_system.
-                        // Both refer to the same object, assigned just above.
-                        the_system.the_opt_methodology.vars[the_sys.the_opt_methodology.vars_iter] = z_var[i, k];
+                        the_system.the_opt_methodology.vars[the_system.the_opt_methodology.vars_iter] = z_var[i, k];
                         the_system.the_opt_methodology.vars_iter++;
                     }
                 }
@@ -80,7 +78,7 @@ namespace EvdeBakim {
                     this.s_var[m, r] = Cplex_Model.NumVar(0.0, Double.MaxValue, NumVarType.Float, s_name[m, r]);
                     if (the_system.the_opt_methodology != null)
                     {
-                        the_system.the_opt_methodology.vars[the_sys.the_opt_methodology.vars_iter] = s_var[m, r];
+                        the_system.the_opt_methodology.vars[the_system.the_opt_methodology.vars_iter] = s_var[m, r];
                         the_system.the_opt_methodology.vars_iter++;
                     }
                 }

@@ -88,7 +88,6 @@ namespace EvdeBakim
 
                     for (int level = 1; level <= 2; level++)
                     {
-                        CapGrouping CapGr = new CapGrouping(data, null, 1, level, 1, 1);
                         CapGrouping prev_CapGr;
 
                         for (int c = 1; c <= data.num_c; c++)
@@ -101,7 +100,6 @@ namespace EvdeBakim
                                     if (b == 1)
                                     {
                                         CapGrouping new_CapGr = new CapGrouping(data, new_ins, c, level, d, b);
-                                        CapGr = new_CapGr;
                                         new_ins.CapGrouping_array[b - 1, c - 1, d - 1, level - 1] = new_CapGr;
                                     }
                                     else
@@ -112,7 +110,6 @@ namespace EvdeBakim
                                         prev_CapGr = new_ins.CapGrouping_array[b - 2, c - 1, d - 1, level - 1];
                                         prev_CapGr._Next_Periods_CG = next_CapGr;
                                         next_CapGr._Former_Periods_CG = prev_CapGr;
-                                        CapGr = next_CapGr;
                                         new_ins.CapGrouping_array[b - 1, c - 1, d - 1, level - 1] = next_CapGr;
                                     }
                                 }
@@ -196,16 +193,14 @@ namespace EvdeBakim
                         ContractedCap first_cc = new ContractedCap(the_ins, the_res, curr_cg, period_iter);
                         first_cc.Change_Capacity_and_Make_Arrangements(cap_value, data, Sim_Model, message);
 
-                        ContractedCap next_cc = new ContractedCap(null, null, null, period_iter);
                         ContractedCap curr_cc = first_cc;
 
                         period_iter = 2;
                         while (period_iter <= data.num_t_sim)
                         {
-                            List<CapGrouping> temp_list = new List<CapGrouping>();
                             CapGrouping new_cg = Ins_List.Find(x => x.Agent_ID == the_ins.Agent_ID).CapGrouping_list.FindAll(x => x.Period == period_iter && x.CPA_Type == curr_cg.CPA_Type && x.CG_Type == the_res.RG_Type).Find(x => x.Period == period_iter && x.CPA_Type == curr_cg.CPA_Type && x.CG_Type == the_res.RG_Type && x.CG_Level == 1);
 
-                            next_cc = new ContractedCap(the_ins, the_res, new_cg, period_iter);
+                            ContractedCap next_cc = new ContractedCap(the_ins, the_res, new_cg, period_iter);
                             next_cc.Change_Capacity_and_Make_Arrangements(cap_value, data, Sim_Model, message);
                             curr_cc.Next_Periods_CC = next_cc;
                             next_cc.Former_Periods_CC = curr_cc;
@@ -280,16 +275,14 @@ namespace EvdeBakim
                 ContractedCap first_cc = new ContractedCap(the_ins, the_res, curr_cg, period_iter);
                 first_cc.Change_Capacity_and_Make_Arrangements(cap_value, data, Sim_Model, message);
 
-                ContractedCap next_cc = new ContractedCap(null, null, null, period_iter);
                 ContractedCap curr_all_cc = first_cc;
 
                 period_iter = 2;
 
                 while (period_iter <= data.num_t_sim)
                 {
-                    List<CapGrouping> temp_list = new List<CapGrouping>();
                     CapGrouping new_cg = Ins_List.Find(x => x.Agent_ID == the_ins.Agent_ID).CapGrouping_list.FindAll(x => x.Period == period_iter && x.CPA_Type == curr_cg.CPA_Type && x.CG_Type == the_res.RG_Type).Find(x => x.Period == period_iter && x.CPA_Type == curr_cg.CPA_Type && x.CG_Type == the_res.RG_Type && x.CG_Level == 1);
-                    next_cc = new ContractedCap(the_ins, the_res, new_cg, period_iter);
+                    ContractedCap next_cc = new ContractedCap(the_ins, the_res, new_cg, period_iter);
                     next_cc.Change_Capacity_and_Make_Arrangements(cap_value, data, Sim_Model, message);
                     curr_all_cc.Next_Periods_CC = next_cc;
                     next_cc.Former_Periods_CC = curr_all_cc;
@@ -388,8 +381,6 @@ namespace EvdeBakim
 
                     for (int level = 1; level <= 2; level++)
                     {
-                        CapGrouping first_CapGr = new CapGrouping(data, null, 1, level, 1, 1);
-
                         int t = 1;
                         for (int c = 1; c <= data.num_c; c++)
                         {
@@ -467,8 +458,6 @@ namespace EvdeBakim
 
                         ContractedCap first_cc = new ContractedCap(the_ins, the_res, curr_cg, period_iter);
                         first_cc.Change_Capacity_and_Make_Arrangements(cap_value, data, Sim_Model, message);
-
-                        ContractedCap next_cc = new ContractedCap(null, null, null, period_iter);
 
                         res_iter++;
                     }
