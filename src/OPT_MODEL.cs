@@ -487,9 +487,9 @@ namespace EvdeBakim
                         double tot_pat = data.tot_p_agents;
                         lin_expr.AddTerm(pg_proportion / tot_pat, CP.y_var); 
                     }
-                    for (int comp_lev = 0; comp_lev < data.num_eff; comp_lev++)
+                    for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                     {
-                        lin_expr.AddTerm(-1.0d, ig.n_var[t_iter, comp_lev]);
+                        lin_expr.AddTerm(-1.0d, ig.n_var[t_iter, eff_lev]);
 
                     }
                     // Equality: the weighted share of patients choosing this institution in the
@@ -506,9 +506,9 @@ namespace EvdeBakim
                 for (int t_iter = 0; t_iter < data.num_t_opt; t_iter++)
                 {
                     ILinearNumExpr lin_expr = Cplex_Model.LinearNumExpr();
-                    for (int comp_lev = 0; comp_lev < data.num_eff; comp_lev++)
+                    for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                     {
-                        lin_expr.AddTerm(1.0d, ig.m_var[t_iter, comp_lev]);
+                        lin_expr.AddTerm(1.0d, ig.m_var[t_iter, eff_lev]);
                     }
                     // Exactly one efficiency level m is chosen per institution and period.
                     Cplex_Model.AddRange(1.0d, lin_expr, 1.0d);
@@ -522,19 +522,19 @@ namespace EvdeBakim
             {
                 for (int t_iter = 0; t_iter < data.num_t_opt; t_iter++)
                 {
-                    for (int comp_lev = 0; comp_lev < data.num_eff; comp_lev++)
+                    for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                     {
                         ILinearNumExpr lin_expr1 = Cplex_Model.LinearNumExpr();
                         // Columns 0 and 1 of Cap_Req_Coeff_Fn_j are the interval bounds. Column 2
                         // is the capacity-requirement coefficient used elsewhere. n is forced to
                         // zero outside the chosen level.
-                        lin_expr1.AddTerm(data.Cap_Req_Coeff_Fn_j[comp_lev, 0], ig.m_var[t_iter, comp_lev]);
-                        lin_expr1.AddTerm(-1.0d, ig.n_var[t_iter, comp_lev]);
+                        lin_expr1.AddTerm(data.Cap_Req_Coeff_Fn_j[eff_lev, 0], ig.m_var[t_iter, eff_lev]);
+                        lin_expr1.AddTerm(-1.0d, ig.n_var[t_iter, eff_lev]);
                         Cplex_Model.AddRange(double.MinValue, lin_expr1, 0.0d);
 
                         ILinearNumExpr lin_expr2 = Cplex_Model.LinearNumExpr();
-                        lin_expr2.AddTerm(1.0d, ig.n_var[t_iter, comp_lev]);
-                        lin_expr2.AddTerm(-1.0d * data.Cap_Req_Coeff_Fn_j[comp_lev, 1], ig.m_var[t_iter, comp_lev]);
+                        lin_expr2.AddTerm(1.0d, ig.n_var[t_iter, eff_lev]);
+                        lin_expr2.AddTerm(-1.0d * data.Cap_Req_Coeff_Fn_j[eff_lev, 1], ig.m_var[t_iter, eff_lev]);
                         Cplex_Model.AddRange(double.MinValue, lin_expr2, 0.0d);
                     }
                 }
@@ -543,7 +543,7 @@ namespace EvdeBakim
 
         /// <summary>
         /// Big-M link between allocation and plan choice. When m for a level is 1, the two rows
-        /// force x = comp_level * std_cr * agents / divider * y. When m is 0, both rows are slack
+        /// force x = req_coeff * std_cr * agents / divider * y. When m is 0, both rows are slack
         /// by at least M.
         /// </summary>
         public void AddConstraint_CapReq_Fulfillment(DATA data)
@@ -554,11 +554,11 @@ namespace EvdeBakim
                 {
                     foreach (CA_Group ca in gg.CA_list)
                     {
-                        for (int comp_lev = 0; comp_lev < data.num_eff; comp_lev++)
+                        for (int eff_lev = 0; eff_lev < data.num_eff; eff_lev++)
                         {
-                            // The worked coefficient: comp_level 1.2, std_cr 10, 50 agents,
+                            // The worked coefficient: req_coeff 1.2, std_cr 10, 50 agents,
                             // divider 100 gives 1.2 * 10 * 50 / 100 = 6 per unit of y.
-                            double comp_level = data.Cap_Req_Coeff_Fn_j[comp_lev, 2]; 
+                            double req_coeff = data.Cap_Req_Coeff_Fn_j[eff_lev, 2]; 
                             double std_cr = data.std_cr_c[gg.CarePlanAlt_Type - 1];
                             double num_pg_agents = data.num_pg_agents_p[ca.the_capreq.the_careplanalt.the_patgroup.PG_Type - 1];
                             
@@ -566,31 +566,31 @@ namespace EvdeBakim
                             // requirement. Because the search starts at 0, M is 0 when no
                             // coefficient is positive, and then the rows force x to equal the term
                             // for every level.
-                            double max_comp_level = 0;
-                            // This maximum does not depend on comp_lev or on the allocation, so it
+                            double max_req_coeff = 0;
+                            // This maximum does not depend on eff_lev or on the allocation, so it
                             // gives the same result on every pass.
                             for (int j = 0; j < data.num_eff; j++) 
                             { 
-                                if (data.Cap_Req_Coeff_Fn_j[j,2] > max_comp_level) 
+                                if (data.Cap_Req_Coeff_Fn_j[j,2] > max_req_coeff) 
                                 { 
-                                    max_comp_level = data.Cap_Req_Coeff_Fn_j[j, 2]; 
+                                    max_req_coeff = data.Cap_Req_Coeff_Fn_j[j, 2]; 
                                 } 
                             }
-                            double max_m_var_coeff = max_comp_level * std_cr * num_pg_agents; 
+                            double max_m_var_coeff = max_req_coeff * std_cr * num_pg_agents; 
                             max_m_var_coeff = max_m_var_coeff / data.divider; 
                            
                             ILinearNumExpr lin_expr1 = Cplex_Model.LinearNumExpr();
-                            lin_expr1.AddTerm((comp_level * std_cr * num_pg_agents / data.divider), ca.the_capreq.the_careplanalt.y_var);
+                            lin_expr1.AddTerm((req_coeff * std_cr * num_pg_agents / data.divider), ca.the_capreq.the_careplanalt.y_var);
                             lin_expr1.AddTerm(-1.0d, ca.x_var);
                             // The period index is 1-based, so Period - 1 selects the m column.
-                            lin_expr1.AddTerm(max_m_var_coeff, ig.m_var[ca.Period - 1, comp_lev]);
+                            lin_expr1.AddTerm(max_m_var_coeff, ig.m_var[ca.Period - 1, eff_lev]);
                             // As an inequality, this reads coeff * y - x <= M * (1 - m).
                             Cplex_Model.AddLe(lin_expr1, max_m_var_coeff);
 
                             ILinearNumExpr lin_expr2 = Cplex_Model.LinearNumExpr();
-                            lin_expr2.AddTerm((comp_level * std_cr * num_pg_agents / data.divider), ca.the_capreq.the_careplanalt.y_var);
+                            lin_expr2.AddTerm((req_coeff * std_cr * num_pg_agents / data.divider), ca.the_capreq.the_careplanalt.y_var);
                             lin_expr2.AddTerm(-1.0d, ca.x_var);
-                            lin_expr2.AddTerm(-1.0d * max_m_var_coeff, ig.m_var[ca.Period - 1, comp_lev]);
+                            lin_expr2.AddTerm(-1.0d * max_m_var_coeff, ig.m_var[ca.Period - 1, eff_lev]);
                             // This reads coeff * y - x >= -M * (1 - m), which together with the
                             // row above gives equality when m = 1.
                             Cplex_Model.AddGe(lin_expr2, -1.0d * max_m_var_coeff);

@@ -154,9 +154,9 @@ namespace EvdeBakim
                         var Selected_Patient = j.the_pat;
                         var a = Selected_Patient.PG_Type - 1;
                         var CarePlan = Selected_Patient.Alt_CP_List.Find(x => x.Selection);
-                        var Ins = CarePlan.the_cr.the_ca.the_ct.the_from_cg;
-                        r = Ins.the_ins.IG_Type - 1;
-                        s = Ins.CG_Type - 1;
+                        var From_CG = CarePlan.the_cr.the_ca.the_ct.the_from_cg;
+                        r = From_CG.the_ins.IG_Type - 1;
+                        s = From_CG.CG_Type - 1;
                         k = CarePlan.the_cr.the_ca.the_ct.the_from_cg.CPA_Type - 1;
                         c = Sim_Model.Res_Competition_Levels_rg_t[s, period - 1];
                         // prf is read but is not passed to the utility call.
@@ -168,7 +168,7 @@ namespace EvdeBakim
 
                         double Temp_Util_Normalized_to_otherCPA = Temp_Normalized_Util;
 
-                        if (Ins.CPA_Type == 2)
+                        if (From_CG.CPA_Type == 2)
                         {
                             Temp_Util_Normalized_to_otherCPA = Temp_Normalized_Util * (data.std_cr_c[0] / data.std_cr_c[1]);
                         }
@@ -204,11 +204,11 @@ namespace EvdeBakim
                             // null link in that chain throws.
                             var Selected_Patient = j.the_ca.the_cr.the_cpa.the_pat;
                             var a = Selected_Patient.PG_Type - 1;
-                            var Ins = j.the_from_cg;
+                            var From_CG = j.the_from_cg;
 
-                            r = Ins.the_ins.IG_Type - 1;
-                            s = Ins.CG_Type - 1;
-                            k = Ins.CPA_Type - 1;
+                            r = From_CG.the_ins.IG_Type - 1;
+                            s = From_CG.CG_Type - 1;
+                            k = From_CG.CPA_Type - 1;
                             c = Sim_Model.Res_Competition_Levels_rg_t[s, period - 1];
 
                             double Temp_Util = data.Calculate_Resources_Unit_Cap_Flow_Utility("Sim", a, r, s, k, c, data, period);
@@ -216,7 +216,7 @@ namespace EvdeBakim
 
                             double Temp_Util_Normalized_to_otherCPA = Temp_Normalized_Util;
 
-                            if (Ins.CPA_Type == 2)
+                            if (From_CG.CPA_Type == 2)
                             {
                                 Temp_Util_Normalized_to_otherCPA = Temp_Normalized_Util * (data.std_cr_c[0] / data.std_cr_c[1]);
                             }

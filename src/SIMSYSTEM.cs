@@ -556,10 +556,10 @@ namespace EvdeBakim
             double cr_val = 0;
             double req_coeff = 0;
 
-            double[] temp_iterate_varible = new double[data.num_c];
+            double[] placeable_patients_c = new double[data.num_c];
             for (int temp = 0; temp < data.num_c; temp++)
             {
-                temp_iterate_varible[temp] = 0;
+                placeable_patients_c[temp] = 0;
                 foreach (Institution ins in Ins_List)
                 {
                     temp_total_remaining_cap = 0;
@@ -579,23 +579,23 @@ namespace EvdeBakim
 
                     // Whole patients only. Example: 7.5 spare over a per-patient need of 2 counts
                     // as 3 patients.
-                    temp_iterate_varible[temp] = temp_iterate_varible[temp] + Math.Floor(ro(temp_total_remaining_cap) / req_cap_for_a_pat);
+                    placeable_patients_c[temp] = placeable_patients_c[temp] + Math.Floor(ro(temp_total_remaining_cap) / req_cap_for_a_pat);
                 }
             }
 
             int Imposed_CPA_Type = 0;
             // Only types 1 and 2 are inspected here, so num_c must be at least 2.
-            if (temp_iterate_varible[0] > 0 && temp_iterate_varible[1] == 0)
+            if (placeable_patients_c[0] > 0 && placeable_patients_c[1] == 0)
             {
                 Imposed_CPA_Type = 1;
             }
-            if (temp_iterate_varible[1] > 0 && temp_iterate_varible[0] == 0)
+            if (placeable_patients_c[1] > 0 && placeable_patients_c[0] == 0)
             {
                 Imposed_CPA_Type = 2;
             }
 
             double temp_sum = 0;
-            for (int c = 0; c < data.num_c; c++) { temp_sum = ro(temp_sum + temp_iterate_varible[c]); }
+            for (int c = 0; c < data.num_c; c++) { temp_sum = ro(temp_sum + placeable_patients_c[c]); }
             if (temp_sum < Num_Remaining_Entering_Patients)
             {
                 Imposed_CPA_Type = -1;
@@ -619,14 +619,14 @@ namespace EvdeBakim
                 double req_coeff = 1;
                 double cr_val = 0;
                 double req_cap_for_a_pat = 0;
-                int[] temp_iterate_varible = new int[data.num_c];
+                int[] placeable_patients_c = new int[data.num_c];
 
                 // Counts how many patients every other institution and care plan type could take
                 // at that term, using a coefficient of 1. The grouping's own institution and type
                 // are skipped, so only the capacity held elsewhere is counted.
                 for (int temp = 0; temp < data.num_c; temp++)
                 {
-                    temp_iterate_varible[temp] = 0;
+                    placeable_patients_c[temp] = 0;
                     foreach (Institution ins in Ins_List)
                     {
                         if (ins == curr_cg.the_ins && temp == curr_cg.CPA_Type - 1)
@@ -644,12 +644,12 @@ namespace EvdeBakim
                             temp_total_cap = temp_total_cap + temp_double;
                         }
 
-                        temp_iterate_varible[temp] = temp_iterate_varible[temp] + (int)Math.Floor(ro(temp_total_cap) / req_cap_for_a_pat);
+                        placeable_patients_c[temp] = placeable_patients_c[temp] + (int)Math.Floor(ro(temp_total_cap) / req_cap_for_a_pat);
                     }
                 }
 
                 int max_patient_no_bef_min_growths = 0;
-                for (int temp = 0; temp < data.num_c; temp++) { max_patient_no_bef_min_growths += temp_iterate_varible[temp]; }
+                for (int temp = 0; temp < data.num_c; temp++) { max_patient_no_bef_min_growths += placeable_patients_c[temp]; }
 
                 double total_new_cap_for_c_LT = -1;
                 // If the other groupings already cover all patients, everything this grouping
@@ -1299,21 +1299,21 @@ namespace EvdeBakim
             // level. A zero in the old level's entry makes the ratio infinite.
             double fn_i_j = data.Cap_Req_Coeff_Fn_j[updated_eff_gain_level, 2];
             double fn_l_j = data.Cap_Req_Coeff_Fn_j[initial_eff_gain_level, 2];
-            double difference = ro(fn_i_j / fn_l_j);
+            double coeff_ratio = ro(fn_i_j / fn_l_j);
 
             foreach (Institution ins in Ins_List.FindAll(x => x.IG_Type - 1 == ig_iter))
             {
                 int period_ = curr_period - 1;
-                int period = 1;
+                int level = 1;
                 for (int c = 0; c < data.num_c; c++)
                 {
                     for (int r = 0; r < data.num_rg; r++)
                     {
-                        CapGrouping curr_cg = ins.CapGrouping_array[period_, c, r, period - 1];
+                        CapGrouping curr_cg = ins.CapGrouping_array[period_, c, r, level - 1];
                         foreach (Transfer t in curr_cg.out_transfers_list)
                         {
                             double before_transfer = t.Capacity;
-                            double after_transfer = ro(difference * before_transfer);
+                            double after_transfer = ro(coeff_ratio * before_transfer);
 
                             t.Capacity = after_transfer;
                             t.the_ca.Capacity = after_transfer;
@@ -1470,9 +1470,9 @@ namespace EvdeBakim
         {
             int ig_iter = ins.IG_Type - 1;
             int cal_period = curr_period - 1;
-            int currency = Ins_Efficiency_Gains_Levels_ig_t[ig_iter, cal_period];
+            int curr_eff_gain_level = Ins_Efficiency_Gains_Levels_ig_t[ig_iter, cal_period];
             
-            double req_coefficient = data.Cap_Req_Coeff_Fn_j[currency, 2];
+            double req_coefficient = data.Cap_Req_Coeff_Fn_j[curr_eff_gain_level, 2];
 
             return req_coefficient;
         }
@@ -1484,10 +1484,10 @@ namespace EvdeBakim
         {
             int rg_iter = res.RG_Type - 1;
             int cal_period = curr_period - 1;
-            int resteme = Res_Competition_Levels_rg_t[rg_iter, cal_period];
+            int curr_comp_level = Res_Competition_Levels_rg_t[rg_iter, cal_period];
             int res_period_unit_iter = 2;
 
-            double comp_level = data.Res_Comp_Fn_l[resteme, res_period_unit_iter];
+            double comp_level = data.Res_Comp_Fn_l[curr_comp_level, res_period_unit_iter];
 
             return comp_level;
         }
