@@ -14,7 +14,7 @@ namespace EvdeBakim {
         public CR_Group the_capreq;       
 
         public string ca_ID;
-        public INumVar x_var;// # of resources of type k of type RG_Type to insgroup their planning at time t
+        public INumVar x_var;// capacity allocated to the requirement
         public string x_name;
         public double x_value;
 

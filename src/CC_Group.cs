@@ -4,7 +4,7 @@ using ILOG.Concert;
 
 namespace EvdeBakim {
     /// <summary>
-    /// One pairing of inspector group, resource group, care plan alternative type, capacity
+    /// One pairing of institution group, resource group, care plan alternative type, capacity
     /// grouping and period. The constructor registers the object in all three parents' CC_List.
     /// </summary>
     class CC_Group
@@ -19,19 +19,19 @@ namespace EvdeBakim {
 
         public string CCGroup_ID;      
 
-        public INumVar v_var;// # of resources of type k of type RG_Type to insgroup their planning at time t
+        public INumVar v_var;// contracted capacity used, sent out as transfers
         public string v_name;
         public double v_value;
 
-        public INumVar w_var;// Capacity of group of resources that can be assigned astype r resources to insgroup their planning by CP x CPX type i  at time t
+        public INumVar w_var;// contracted capacity
         public string w_name;
         public double w_value;
 
-        public INumVar h_var;// # of resources of type RG_Type CANCELLED and planning by an IG type iINC using a flexible capacity type of CP x CP type i delaying CPA CARE activities at time t
+        public INumVar h_var;// capacity hired, added to w after the lead time
         public string h_name;
         public double h_value;
 
-        public INumVar f_var;// penalty for delaying CPA activities by using a capacity type given by CP x CPX type i on resourcess of type k of type RG_Type served at time t
+        public INumVar f_var;// capacity fired, taken from w after the lead time
         public string f_name;
         public double f_value;
 

@@ -3,7 +3,7 @@ using ILOG.Concert;
 
 namespace EvdeBakim {
     /// <summary>
-    /// Capacity grouping for one inspector group, care plan alternative type and period. Level 1
+    /// Capacity grouping for one institution group, care plan alternative type and period. Level 1
     /// uses the cg_type as an "r" index and holds CC objects and outgoing transfers. Level 2 uses
     /// it as a "p" index and holds requirements, allocations and incoming transfers.
     /// </summary>

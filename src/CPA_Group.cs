@@ -4,7 +4,7 @@ using ILOG.Concert;
 
 namespace EvdeBakim {
     /// <summary>
-    /// One care plan alternative, offered to one inspector group for one patient group at one
+    /// One care plan alternative, offered to one institution group for one patient group at one
     /// period. It adds itself to both parents' lists.
     /// </summary>
     class CPA_Group
@@ -17,7 +17,7 @@ namespace EvdeBakim {
 
 
         public string CPAGroup_ID;
-        public INumVar y_var;// Binary var denoting assigned patient group to inspector type
+        public INumVar y_var;// share of the patient group that selects this alternative
         public string y_name;
         public double y_value;
 
@@ -39,7 +39,7 @@ namespace EvdeBakim {
             y_name = "y(t" + Offered_Period.ToString() + ",p" + the_patgroup.PG_Type.ToString() + ",i" + the_insgroup.IG_Type.ToString() + ",c" + CPA_Type.ToString() + ")";
             // y_var is created as a continuous variable with no upper bound.
             y_var = Cplex_Model.NumVar(0.0, Double.MaxValue, NumVarType.Float, y_name);
-            // The methodology is reached through the inspector group, so the_insgroup.the_system
+            // The methodology is reached through the institution group, so the_insgroup.the_system
             // must be set.
             if (the_insgroup.the_system.the_opt_methodology != null)
             {

@@ -17,7 +17,7 @@ namespace EvdeBakim {
 
         public string CTGroup_ID;
 
-        public INumVar u_var;// group capacity, of group type k using care plan alt type d.h, transferred from group alt type d at time t  
+        public INumVar u_var;// capacity transferred from the level-1 to the level-2 grouping
         public string u_name;
         public double u_value;
         
@@ -49,9 +49,9 @@ namespace EvdeBakim {
             the_to_group.in_transfers_list.Add(this);
 
 
-            // The inspector and care plan indices are taken from the source grouping only, and the
-            // two "g" parts are source then target. Two transfers whose groupings share types but
-            // differ in period or level get the same name.
+            // The institution and care plan indices are taken from the source grouping only, and
+            // the two "g" parts are source then target. Two transfers whose groupings share types
+            // but differ in period or level get the same name.
             u_name = "u(t" + Period.ToString() + ",i" + the_from_group.the_insgroup.IG_Type.ToString() + ",c" + the_from_group.CarePlanAlt_Type.ToString() + ",g" + the_from_group.CapGrouping_Type.ToString() + ",g" + the_to_group.CapGrouping_Type.ToString() + ")";
             u_var = Cplex_Model.NumVar(0.0, Double.MaxValue, NumVarType.Float, u_name);
             if (the_from_group.the_insgroup.the_system.the_opt_methodology != null)

@@ -5,8 +5,8 @@ using ILOG.Concert;
 
 namespace EvdeBakim {
     /// <summary>
-    /// One inspector group. It owns the m and n variables over every period and every eff index. It
-    /// also collects the CC, CPA and capacity grouping objects that register themselves with it.
+    /// One institution group. It owns the m and n variables over every period and every eff index.
+    /// It also collects the CC, CPA and capacity grouping objects that register themselves with it.
     /// </summary>
     class I_Group
     {    
@@ -14,14 +14,14 @@ namespace EvdeBakim {
         public int IG_Type;
         public OPT_MODEL the_system;
         
-        // List of subset of all I_Res_Assignments that has subsets of: this inspector group, any capacity type, any resource group, and any time
+        // CC groups of this institution group, over all care plan types, resource groups and periods
         public List<CC_Group> CC_List;
 
 
-        // List of subset of all CPA_Groups associated with patient groups being offered to inspector types (before they are assigned)
+        // Care plan alternatives this institution group offers to the patient groups
         public List<CPA_Group> Offered_CP_List;
 
-        // List of subset of all capacity groupings associated with inspector types (across all capacity types)
+        // Capacity groupings of this institution group, over all care plan types
         public List<CG_Group> CapGrouping_list;
 
 
@@ -29,11 +29,11 @@ namespace EvdeBakim {
 
         public string InsGroupID;      
 
-        public INumVar[,] m_var;// # of capacity type i's of type IG_Type at time t
+        public INumVar[,] m_var;// 1 when the group works at efficiency level j in period t
         public string[,] m_name;
         public double[,] m_value;      
 
-        public INumVar[,] n_var;// pay rate for this inspector type as they work Assignment type i at time t
+        public INumVar[,] n_var;// share of patients selecting this group, inside efficiency level j's interval
         public string[,] n_name;
         public double[,] n_value;
 
@@ -55,7 +55,7 @@ namespace EvdeBakim {
             this.Offered_CP_List = new List<CPA_Group>();
 
             // Initialize variables            
-            this.m_var = new INumVar[data.num_t_opt, data.num_eff];//# of inspectors hired 
+            this.m_var = new INumVar[data.num_t_opt, data.num_eff];
             this.m_name = new string[data.num_t_opt, data.num_eff];
             this.m_value = new double[data.num_t_opt, data.num_eff];
 
@@ -81,7 +81,7 @@ namespace EvdeBakim {
 
                  
 
-            this.n_var = new INumVar[data.num_t_opt, data.num_eff];// pay rate for this inspector type as they work Assignment type i at time t
+            this.n_var = new INumVar[data.num_t_opt, data.num_eff];
             this.n_name = new string[data.num_t_opt, data.num_eff];
             this.n_value = new double[data.num_t_opt, data.num_eff];
 

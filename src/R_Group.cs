@@ -18,18 +18,18 @@ namespace EvdeBakim {
    
         public int Lead_Time;
 
-        // List of subset of all resourcesments that has subsets of: this inspector group, any capacity type, resource resource group, and any time
+        // CC groups of this resource group, over all institution groups, care plan types and periods
         public List<CC_Group> CC_List;
 
 
 
         public string ResGroup_ID;
 
-        public INumVar[,] z_var;// # of resources of type l of type RG_Type CANCELLED at time t
+        public INumVar[,] z_var;// 1 when the group is at competition level l in period t
         public string[,] z_name;
         public double[,] z_value;
                 
-        public INumVar[,] s_var;// penalty for delaying capacity planning activities for l on resource group RG_Type at time t for patients affected (facility downtime, revenue, etc.)
+        public INumVar[,] s_var;// contracted share of the group's capacity, inside competition level l's interval
         public string[,] s_name;
         public double[,] s_value;
 

@@ -478,8 +478,7 @@ namespace EvdeBakim
         /// <summary>
         /// Creates a new list of entering patients for the period. For each patient and each
         /// institution it creates one care plan alternative per type, each with a capacity
-        /// requirement on the level-2 grouping. The patient group index i is also used as the
-        /// resource index of that grouping, so num_pg must not exceed num_rg.
+        /// requirement on the level-2 grouping of the patient's group.
         /// </summary>
         public void Create_Entering_Pat_Agents_CPAs_CRs_t(DATA data, int period)
         //Creates patient agents each period
